@@ -28,12 +28,12 @@ namespace SensorHub.Lamphouse
             string pdu_respseq = requestInfo.Parameters[7];
             string pdu_body = requestInfo.Parameters[8];
             string messageTail = requestInfo.Parameters[9];
-            // A tail containing "-" gets an HTTP 200 reply and the session is closed. Execution
-            // still continues into the code below.
+            // A tail containing "-" gets an HTTP 200 reply and the session is closed.
             if (messageTail.Contains("-"))
             {
                 session.Send("HTTP/1.1 200 OK\r\n\r\n\r\n");
                 session.Close();
+                return;
             }
             string devType = "灯箱控制器";
             string msgType = Common.getOpeTypeByPdu(pdu_mesgtype);
