@@ -66,16 +66,15 @@ namespace SensorHub.Servers
                 else if (oid.StartsWith("60") && oid.EndsWith("0000"))
                 {
                     int minutes = getByte(value, 1) << 8 | getByte(value, 0);
-                    tags.Add(new UploadTag
+                    tag = new UploadTag
                     {
-                        Oid = oid,
-                        Len = len - 4,
-                        DataValue = value.Substring(8),
                         BizType = Convert.ToInt32(oid.Substring(2, 2), 16),
                         CollectTime = string.Format("{0:00}:{1:00}", minutes / 60, minutes % 60),
                         CollectInter = getByte(value, 3) << 8 | getByte(value, 2)
-                    });
-                    continue;
+                    };
+                    // Len and DataValue of an upload tag are those of the readings alone.
+                    len -= 4;
+                    value = value.Substring(8);
                 }
                 else
                 {
