@@ -140,12 +140,12 @@ namespace SensorHub.Lamphouse
                     // nothing.
                     sendMessage(session, "Lamphouse", hubAddr, -1, eventList, datasJsonList, null);
 
-                    byte[] paraTags = new byte[2];
+                    byte[] pdu = new byte[2];
                     // The acknowledgement is sent only after forwarding has been attempted.
                     // sendMessage does not throw, so a failed forward still acknowledges.
-                    paraTags[0] = Common.getRespOperType(msgType,true);
-                    paraTags[1] = 0x91;//故障检测参数设置
-                    Common.sender433Config(session, hubAddr, paraTags, 0x05);
+                    pdu[0] = Common.getRespOperType(msgType,true);
+                    pdu[1] = 0x91;//故障检测参数设置
+                    Common.sender433Config(session, hubAddr, pdu, 0x05);
                 }
 
                 catch (Exception ex)
