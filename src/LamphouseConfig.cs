@@ -88,8 +88,8 @@ namespace SensorHub.Lamphouse
             {
                 byte[] tag2 = { 0x10, 0x00, 0x01, 0x05, 0x00, 0x02, 0x00, 0x00 };
                 // A short gives exactly 2 bytes, written into bytes 6 and 7 in machine byte order.
-                byte[] timeByte1 = BitConverter.GetBytes(configItems.interval);//uint16 as byte[]
-                timeByte1.CopyTo(tag2, 6);
+                byte[] intervalBytes = BitConverter.GetBytes(configItems.interval);//uint16 as byte[]
+                intervalBytes.CopyTo(tag2, 6);
                 tag2.CopyTo(tags, startIndex);
 
                 startIndex = startIndex + 8;
@@ -98,8 +98,8 @@ namespace SensorHub.Lamphouse
             if (configItems.times != 0)
             {
                 byte[] tag3 = { 0x10, 0x00, 0x01, 0x06, 0x00, 0x02, 0x00, 0x00 };
-                byte[] timeByte2 = BitConverter.GetBytes(configItems.times);//uint16 as byte[]
-                timeByte2.CopyTo(tag3, 6);
+                byte[] timesBytes = BitConverter.GetBytes(configItems.times);//uint16 as byte[]
+                timesBytes.CopyTo(tag3, 6);
                 tag3.CopyTo(tags, startIndex);
 
                 startIndex = startIndex + 8;
@@ -110,8 +110,7 @@ namespace SensorHub.Lamphouse
                 // This tag is one byte shorter, with a 1-byte value, so the offset advances by 7.
                 byte[] tag4 = { 0x10, 0x00, 0x00, 0x0A, 0x00, 0x01, 0x00 };
                 // Convert.ToByte throws OverflowException for a repeat outside 0 to 255.
-                Byte tmp = Convert.ToByte(configItems.repeat);//int16 to byte
-                tag4[6] = tmp;
+                tag4[6] = Convert.ToByte(configItems.repeat);//int16 to byte
                 tag4.CopyTo(tags, startIndex);
 
                 startIndex = startIndex + 7;
@@ -120,8 +119,8 @@ namespace SensorHub.Lamphouse
             if (configItems.thresh != 0)
             {
                 byte[] tag5 = { 0x10, 0x00, 0x09, 0x00, 0x00, 0x02, 0x00, 0x00 };
-                byte[] timeByte5 = BitConverter.GetBytes(configItems.thresh);//uint16 as byte[]
-                timeByte5.CopyTo(tag5, 6);
+                byte[] threshBytes = BitConverter.GetBytes(configItems.thresh);//uint16 as byte[]
+                threshBytes.CopyTo(tag5, 6);
                 tag5.CopyTo(tags, startIndex);
 
                 startIndex = startIndex + 8;
@@ -159,8 +158,8 @@ namespace SensorHub.Lamphouse
         {
             // Expects "HH:mm" and counts minutes since midnight. For example, "18:30" gives
             // 18*60+30 = 1110. It reads only characters 0-1 and 3-4, so a shorter string throws.
-            short ss = (short)((Convert.ToInt16(time.Substring(0, 2)) * 60) + Convert.ToInt16(time.Substring(3, 2)));
-            byte[] timeByte = BitConverter.GetBytes(ss);//int16 to byte[]
+            short minutes = (short)((Convert.ToInt16(time.Substring(0, 2)) * 60) + Convert.ToInt16(time.Substring(3, 2)));
+            byte[] timeByte = BitConverter.GetBytes(minutes);//int16 to byte[]
             // This writes into the caller's template and returns that same array.
             timeByte.CopyTo(tag, 6);//uint16
             return tag;
