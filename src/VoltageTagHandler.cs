@@ -66,8 +66,7 @@ namespace SensorHub.Lamphouse
                                                     };
 
             //注意字节顺序
-            float rs = BitConverter.ToSingle(tmp, 0);
-            return rs;
+            return BitConverter.ToSingle(tmp, 0);
         }
     }
 }
